@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Recar2.RecognitionAPI;
 
 namespace Recar2.Algorithms
 {

@@ -1,4 +1,5 @@
 using Dalledor;
+using Verify = Dalledor.Verify;
 using Dalledor.Setup.Settings;
 using Dalledor.Storage;
 using Dalledor.Systems.Config;

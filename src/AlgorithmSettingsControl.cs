@@ -1,4 +1,5 @@
 using Dalledor;
+using Verify = Dalledor.Verify;
 using Dalledor.Setup;
 
 namespace Recar2.Algorithms

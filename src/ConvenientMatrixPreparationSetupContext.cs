@@ -1,6 +1,5 @@
 using Dalledor.Imaging;
 using Dalledor.Verify;
-using Recar2.PlateStencil;
 using System;
 using System.Collections.Generic;
 using System.Linq;

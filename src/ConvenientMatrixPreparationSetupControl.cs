@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using Dalledor;
+using Verify = Dalledor.Verify;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Imaging;
 using Dalledor.Localization;
@@ -888,7 +889,7 @@ namespace Recar2.Algorithms
             {
                 // Не утруждаем себя пересчетом, то что получилось - то и есть
                 proposedRealZone1 = new RectangleF(Configuration.RealZone1.Location, realZoneLogical1);
-                proposedRealZone2 = new RectangleF(Configuration.RealZone1.Location, realZoneLogical2);
+                proposedRealZone2 = new RectangleF(Configuration.RealZone2.Location, realZoneLogical2);
             }
             else
             {

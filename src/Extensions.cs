@@ -21,9 +21,8 @@ namespace Recar2.Algorithms
 
         public static double FromPercent(this decimal value)
         {
-           // The lower bound is 0.1, not 0, so zero percent cannot be turned back into a fraction;
-           // 5 becomes 0.05.
-           Argument.IsInRange(0.1M, value, 100M, "value");
+           // Only 0 to 100 is accepted; 5 becomes 0.05.
+           Argument.IsInRange(0M, value, 100M, "value");
 
            return (double)(value / 100);
         }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Dalledor;
-using Dalledor.Framework.WinForms;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Verify;

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using ColorMatrix = Dalledor.Imaging.ColorMatrix;
 
 namespace Recar2.Algorithms {
 

@@ -2,6 +2,7 @@ using Dalledor.Imaging;
 using Dalledor.Localization;
 using Dalledor.Verify;
 using System.Drawing;
+using Image = System.Drawing.Image;
 
 namespace Recar2.Algorithms {
 
@@ -28,7 +29,7 @@ namespace Recar2.Algorithms {
         /// Gets the icon.
         /// </summary>
         /// <value>An instance of <see cref="Image" />.</value>
-        private static Image? _icon { get; } = Properties.Resources.ImgImageMatrixImageSource;
+        private static Image? _icon { get; } = Resources.ImgImageMatrixImageSource;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ImageMatrixAsImageSourceFactory" />

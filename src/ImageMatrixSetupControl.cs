@@ -7,6 +7,7 @@ using Dalledor.Verify;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using Image = System.Drawing.Image;
 using System.Media;
 using System.Windows.Forms;
 using WinForms = System.Windows.Forms;

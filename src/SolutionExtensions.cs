@@ -28,7 +28,7 @@ namespace Recar2.Algorithms
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         [DebuggerStepThrough]
-        public static int GetSafeValueUpper(this int value, int lowerBoundInclusive)
+        public static int GetSafeValueUpper(this int value, int lowerBoundInclusive = 0)
         {
             // Raises the value to the bound if below it; values at or above pass through
             // unchanged.
@@ -37,7 +37,7 @@ namespace Recar2.Algorithms
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         [DebuggerStepThrough]
-        public static double GetSafeValueUpper(this double value, double lowerBoundInclusive)
+        public static double GetSafeValueUpper(this double value, double lowerBoundInclusive = 0)
         {
             // Written as !(value < bound) so a NaN value is returned as NaN rather than replaced
             // by the bound.
