@@ -95,10 +95,8 @@ namespace Recar2.Algorithms
 
             for (var i = 0; i < _transformData.Length; i++)
             {
-                // Each target pixel stores a flat source index: the start of the source row plus
-                // the scaled column.
-                _transformData[i] = rowOffset + Convert.ToInt32(coefX * columnOffset);
-                // Column and row counters advance together in one flat loop over the table.
+                // Column and row counters advance together in one flat loop over the table; the
+                // row wraps before the index is taken, so each row starts at its own column 0.
                 if (columnOffset == targetWidth)
                 {
                     w++;
@@ -106,6 +104,9 @@ namespace Recar2.Algorithms
                     rowOffset = sourceWidth * Convert.ToInt32((coefY * w));
                 }
 
+                // Each target pixel stores a flat source index: the start of the source row plus
+                // the scaled column.
+                _transformData[i] = rowOffset + Convert.ToInt32(coefX * columnOffset);
                 columnOffset++;
             }
         }
