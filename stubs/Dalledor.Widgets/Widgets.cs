@@ -216,8 +216,7 @@ namespace Dalledor.Widgets
         }
 
         /// <summary>
-        /// Docked children take their strips of the remaining area in collection order; the
-        /// others follow their anchors.
+        /// A child docked to fill takes the remaining area; the others follow their anchors.
         /// </summary>
         internal void LayoutChildren()
         {
@@ -229,36 +228,16 @@ namespace Dalledor.Widgets
         }
 
         /// <summary>
-        /// The bounds this widget should have in a parent of the given size; a docked widget takes
-        /// its part of <paramref name="dockArea"/> and leaves the rest there.
+        /// The bounds this widget should have in a parent of the given size; a widget docked to fill
+        /// takes <paramref name="dockArea"/> and leaves nothing there.
         /// </summary>
         internal Rectangle Arrange(Size parentSize, ref Rectangle dockArea)
         {
-            Rectangle result;
-            switch (Layout.Dock)
+            if (Layout.Dock == DockStyle.Fill)
             {
-                case DockStyle.Top:
-                    result = new Rectangle(dockArea.X, dockArea.Y, dockArea.Width, Math.Min(Bounds.Height, dockArea.Height));
-                    dockArea.Y += result.Height;
-                    dockArea.Height -= result.Height;
-                    return result;
-                case DockStyle.Bottom:
-                    result = new Rectangle(dockArea.X, dockArea.Bottom - Math.Min(Bounds.Height, dockArea.Height), dockArea.Width, Math.Min(Bounds.Height, dockArea.Height));
-                    dockArea.Height -= result.Height;
-                    return result;
-                case DockStyle.Left:
-                    result = new Rectangle(dockArea.X, dockArea.Y, Math.Min(Bounds.Width, dockArea.Width), dockArea.Height);
-                    dockArea.X += result.Width;
-                    dockArea.Width -= result.Width;
-                    return result;
-                case DockStyle.Right:
-                    result = new Rectangle(dockArea.Right - Math.Min(Bounds.Width, dockArea.Width), dockArea.Y, Math.Min(Bounds.Width, dockArea.Width), dockArea.Height);
-                    dockArea.Width -= result.Width;
-                    return result;
-                case DockStyle.Fill:
-                    result = dockArea;
-                    dockArea = new Rectangle(dockArea.Location, Size.Empty);
-                    return result;
+                var result = dockArea;
+                dockArea = new Rectangle(dockArea.Location, Size.Empty);
+                return result;
             }
 
             var anchor = Layout.Anchor;
