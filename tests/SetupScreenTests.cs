@@ -1,0 +1,146 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Dalledor.Imaging;
+using Xunit;
+using NumericUpDown = System.Windows.Forms.NumericUpDown;
+
+namespace Recar2.Algorithms.Tests
+{
+    public class SetupScreenTests
+    {
+        private static ConvenientMatrixPreparationSetupContext StillImage(IImageMatrix image, IImageProcessed recognizer = null) =>
+            new ConvenientMatrixPreparationSetupContext
+            {
+                ImageSourceFactories = new IImageSourceFactory[] { new ImageMatrixAsImageSourceFactory(image) },
+                ImageProcessed = recognizer,
+                VideoResolutionInfo = new Resolution(640, 480),
+            };
+
+        [Fact]
+        public void TypedCutsAndZoneSizeApplyAndDefaultsRestore()
+        {
+            using (var screen = new SetupScreen(StillImage(TestFrames.ColourFrame(640, 480))))
+            {
+                screen.Find<NumericUpDown>("_txtRoiCutLeft").Value = 10;
+                screen.Find<NumericUpDown>("_txtRoiCutTop").Value = 0;
+                screen.Find<NumericUpDown>("_txtRealZone1Width").Value = 8;
+                Assert.True(screen.Find<Button>("_btnApply").Enabled);
+                screen.Click("_btnApply");
+
+                var applied = screen.Provider.Algorithm.Configuration;
+                Assert.Equal(new Cropping(0.1, 0, 0.05, 0.05), applied.ProcessArea);
+                Assert.Equal(0.08, applied.RealZone1.Width, 2);
+                // The aspect ratio of the 80x20 convenient zone keeps the height at a quarter of the width.
+                Assert.Equal(51 / 4.0 / 480, applied.RealZone1.Height, 2);
+                Assert.False(screen.Find<Button>("_btnApply").Enabled);
+
+                screen.SetupControl.SetDefaults();
+                screen.Click("_btnApply");
+                Assert.Equal(ConvenientMatrixPreparationConfiguration.Defaults.Roi, screen.Provider.Configuration.ProcessArea);
+                Assert.Equal(ConvenientMatrixPreparationConfiguration.Defaults.RealZone1.Width, screen.Provider.Configuration.RealZone1.Width, 2);
+            }
+        }
+
+        [Fact]
+        public void DraggingTheProcessAreaFrameRewritesTheCuts()
+        {
+            using (var screen = new SetupScreen(StillImage(TestFrames.ColourFrame(640, 480))))
+            {
+                var roi = screen.Field<Frame>("_frameRoi");
+                roi.SetBounds(64, 48, 320, 240, BoundsSpecified.All);
+
+                Assert.Equal(new[] { 10m, 10m, 40m, 40m }, new[] { "Left", "Top", "Right", "Bottom" }
+                    .Select(side => screen.Find<NumericUpDown>("_txtRoiCut" + side).Value).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ImageSizeWarningShowsOnlyForAnotherResolution()
+        {
+            using (var other = new SetupScreen(StillImage(TestFrames.ColourFrame(320, 240))))
+            {
+                Assert.True(other.Find<Panel>("_pnlImageSizeWarning").Visible);
+            }
+            using (var same = new SetupScreen(StillImage(TestFrames.ColourFrame(640, 480))))
+            {
+                Assert.False(same.Find<Panel>("_pnlImageSizeWarning").Visible);
+            }
+        }
+
+        [Fact]
+        public void PausedVideoBrowsesBufferedFramesAndBufferSettingsApply()
+        {
+            var camera = new TestProvider();
+            var context = new ConvenientMatrixPreparationSetupContext
+            {
+                ImageSourceFactories = new IImageSourceFactory[] { new ImageProviderAsImageSourceFactory(camera) },
+            };
+            using (var screen = new SetupScreen(context))
+            {
+                var frames = Enumerable.Range(1, 3).Select(i => TestFrames.ColourFrame(100 + i, 80)).ToArray();
+                foreach (var frame in frames)
+                {
+                    camera.Push(frame);
+                    SetupScreen.Pump(20);
+                }
+                var image = screen.Field<FrameImage>("_image");
+                Assert.Equal(frames[2].Size, image.Matrix.Size);
+
+                screen.Click("_btnPauseVideo");
+                var track = screen.Find<TrackBar>("_trkVideoBuffer");
+                Assert.True(track.Enabled);
+                Assert.Equal(2, track.Maximum);
+                camera.Push(TestFrames.ColourFrame(50, 50));
+                SetupScreen.Pump(20);
+                Assert.Equal(frames[2].Size, image.Matrix.Size);
+
+                track.Value = 0;
+                typeof(TrackBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(track, new object[] { EventArgs.Empty });
+                SetupScreen.Pump(20);
+                Assert.Equal(((ColorMatrix)frames[0]).Data, ((ColorMatrix)image.Matrix).Data);
+
+                // The buffer dialog is modal: a timer answers it the way a user would.
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f is FrameBufferSetupForm);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    ((NumericUpDown)dialog.Controls.Find("_txtFrameCount", true)[0]).Value = 30;
+                    ((NumericUpDown)dialog.Controls.Find("_txtDutyRatio", true)[0]).Value = 2;
+                    ((Button)dialog.Controls.Find("_btnOK", true)[0]).PerformClick();
+                };
+                timer.Start();
+                screen.Click("_btnSetupBuffer");
+                timer.Dispose();
+                screen.Click("_btnApply");
+
+                Assert.Equal((30, 2), (screen.Provider.Configuration.BufferFrameCount, screen.Provider.Configuration.BufferFrameDutyRatio));
+            }
+        }
+
+        [Fact]
+        public void RecognizerGetsTheStillImageWithTheTypedProcessAreaUnlessProcessingIsOff()
+        {
+            var recognizer = new RecordingRecognizer();
+            using (var screen = new SetupScreen(StillImage(TestFrames.ColourFrame(640, 480), recognizer)))
+            {
+                screen.Find<NumericUpDown>("_txtRoiCutBottom").Value = 20;
+                Assert.True(SetupScreen.WaitFor(() => recognizer.Calls.Any(c => c.Configuration.ProcessArea.Bottom == 0.2)));
+                var call = recognizer.Calls.Last();
+                Assert.IsType<Matrix>(call.Matrix);
+                Assert.Equal(new System.Drawing.Size(640, 480), call.Matrix.Size);
+                Assert.Equal(new Cropping(0.05, 0.05, 0.05, 0.2), call.Configuration.ProcessArea);
+
+                screen.Find<CheckBox>("_chkIsProcessing").Checked = false;
+                SetupScreen.Pump(100);
+                int calls = recognizer.Calls.Count;
+                screen.Find<NumericUpDown>("_txtRoiCutBottom").Value = 30;
+                SetupScreen.Pump(300);
+                Assert.Equal(calls, recognizer.Calls.Count);
+            }
+        }
+    }
+}
