@@ -28,7 +28,6 @@ namespace Example
                 image = ColorMatrix.LoadFrom(bitmap);
             }
 
-            Application.EnableVisualStyles();
             var provider = new ConvenientMatrixPreparationProvider();
             using (var camera = new StandInCamera(image))
             {

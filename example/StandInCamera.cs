@@ -1,9 +1,10 @@
 // Stand-in for a video capture device, which is not here: on a timer it fills the attached
-// matrices with the same picture plus a frame counter, then raises MatrixUpdated.
+// matrices with the same picture plus a frame counter, then raises MatrixUpdated. The timer ticks on
+// the UI thread, because GDI+ text drawing under Mono is not safe beside the UI's own drawing.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Threading;
+using System.Windows.Forms;
 using Dalledor.Imaging;
 using Dalledor.Video;
 using Recar2.Algorithms;
@@ -20,7 +21,9 @@ namespace Example
         public StandInCamera(ColorMatrix picture)
         {
             _picture = (Bitmap)picture.CreateBitmap();
-            _timer = new Timer(OnTick, null, 0, 100);
+            _timer = new Timer { Interval = 100 };
+            _timer.Tick += OnTick;
+            _timer.Start();
         }
 
         public event EventHandler<MatrixUpdatedEventArgs> MatrixUpdated;
@@ -60,7 +63,7 @@ namespace Example
             lock (_attached) _attached.Clear();
         }
 
-        private void OnTick(object state)
+        private void OnTick(object sender, EventArgs e)
         {
             ColorMatrix frame;
             using (var bitmap = new Bitmap(_picture))

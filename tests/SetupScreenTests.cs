@@ -21,7 +21,7 @@ namespace Recar2.Algorithms.Tests
         [Fact]
         public void TypedCutsAndZoneSizeApplyAndDefaultsRestore()
         {
-            using (var screen = new SetupScreen(StillImage(TestFrames.ColourFrame(640, 480))))
+            using (var screen = new SetupScreen(StillImage(TestFrames.ColourFrame(1280, 960))))
             {
                 screen.Find<NumericUpDown>("_txtRoiCutLeft").Value = 10;
                 screen.Find<NumericUpDown>("_txtRoiCutTop").Value = 0;
@@ -33,7 +33,7 @@ namespace Recar2.Algorithms.Tests
                 Assert.Equal(new Cropping(0.1, 0, 0.05, 0.05), applied.ProcessArea);
                 Assert.Equal(0.08, applied.RealZone1.Width, 2);
                 // The aspect ratio of the 80x20 convenient zone keeps the height at a quarter of the width.
-                Assert.Equal(51 / 4.0 / 480, applied.RealZone1.Height, 2);
+                Assert.Equal(102 / 4.0 / 960, applied.RealZone1.Height, 2);
                 Assert.False(screen.Find<Button>("_btnApply").Enabled);
 
                 screen.SetupControl.SetDefaults();
