@@ -13,19 +13,21 @@ namespace Recar2.Algorithms.Tests
     /// </summary>
     internal sealed class SetupScreen : IDisposable
     {
-        public SetupScreen(ConvenientMatrixPreparationSetupContext context)
+        public SetupScreen(ConvenientMatrixPreparationSetupContext context, ConvenientMatrixPreparationProvider provider = null)
+            : this(provider ?? new ConvenientMatrixPreparationProvider(), p => p.CreateSetupControl(context))
         {
-            Provider = new ConvenientMatrixPreparationProvider();
-            Context = context;
-            SetupControl = Provider.CreateSetupControl(context);
+        }
+
+        public SetupScreen(ConvenientMatrixPreparationProvider provider, Func<ConvenientMatrixPreparationProvider, ISetupControl> createSetupControl)
+        {
+            Provider = provider;
+            SetupControl = createSetupControl(provider);
             Form = new AlgorithmsSetupForm(SetupControl);
             Form.Show();
             Pump(50);
         }
 
         public ConvenientMatrixPreparationProvider Provider { get; }
-
-        public ConvenientMatrixPreparationSetupContext Context { get; }
 
         public ISetupControl SetupControl { get; }
 

@@ -1,9 +1,11 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Dalledor.Imaging;
 using Xunit;
+using CheckBox = System.Windows.Forms.CheckBox;
 using NumericUpDown = System.Windows.Forms.NumericUpDown;
 
 namespace Recar2.Algorithms.Tests
@@ -57,6 +59,43 @@ namespace Recar2.Algorithms.Tests
         }
 
         [Fact]
+        public void WithoutAUsableImageAppliedZonesKeepTheirStoredLocations()
+        {
+            var provider = new ConvenientMatrixPreparationProvider();
+            provider.Configuration.RealZone1 = new RectangleF(0.1f, 0.2f, 0.07f, 0.031f);
+            provider.Configuration.RealZone2 = new RectangleF(0.3f, 0.6f, 0.17f, 0.075f);
+            using (var screen = new SetupScreen(StillImage(TestFrames.ColourFrame(20, 20)), provider))
+            {
+                screen.Find<CheckBox>("_chkIsProcessAllMatrixes").Checked = true;
+                screen.Click("_btnApply");
+
+                Assert.True(provider.Configuration.IsProcessAllMatrixes);
+                Assert.Equal(new PointF(0.1f, 0.2f), provider.Configuration.RealZone1.Location);
+                Assert.Equal(new PointF(0.3f, 0.6f), provider.Configuration.RealZone2.Location);
+            }
+        }
+
+#pragma warning disable CS0618 // The obsolete overloads are still offered to hosts.
+        [Fact]
+        public void ObsoleteOverloadsReachTheSameScreen()
+        {
+            var still = TestFrames.ColourFrame(640, 480);
+            using (var screen = new SetupScreen(new ConvenientMatrixPreparationProvider(), p => p.CreateSetupControl(still, null)))
+            {
+                Assert.Same(still, screen.Field<FrameImage>("_image").Matrix);
+            }
+
+            var camera = new TestProvider();
+            using (var screen = new SetupScreen(new ConvenientMatrixPreparationProvider(), p => p.CreateSetupControl(camera, null, null)))
+            {
+                camera.Push(still);
+                SetupScreen.Pump(20);
+                Assert.Equal(still.Size, screen.Field<FrameImage>("_image").Matrix.Size);
+            }
+        }
+#pragma warning restore CS0618
+
+        [Fact]
         public void ImageSizeWarningShowsOnlyForAnotherResolution()
         {
             using (var other = new SetupScreen(StillImage(TestFrames.ColourFrame(320, 240))))
@@ -99,7 +138,7 @@ namespace Recar2.Algorithms.Tests
                 track.Value = 0;
                 typeof(TrackBar).GetMethod("OnScroll", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(track, new object[] { EventArgs.Empty });
                 SetupScreen.Pump(20);
-                Assert.Equal(((ColorMatrix)frames[0]).Data, ((ColorMatrix)image.Matrix).Data);
+                Assert.Equal(frames[0].Data, ((ColorMatrix)image.Matrix).Data);
 
                 // The buffer dialog is modal: a timer answers it the way a user would.
                 var timer = new Timer { Interval = 50 };
@@ -131,7 +170,7 @@ namespace Recar2.Algorithms.Tests
                 Assert.True(SetupScreen.WaitFor(() => recognizer.Calls.Any(c => c.Configuration.ProcessArea.Bottom == 0.2)));
                 var call = recognizer.Calls.Last();
                 Assert.IsType<Matrix>(call.Matrix);
-                Assert.Equal(new System.Drawing.Size(640, 480), call.Matrix.Size);
+                Assert.Equal(new Size(640, 480), call.Matrix.Size);
                 Assert.Equal(new Cropping(0.05, 0.05, 0.05, 0.2), call.Configuration.ProcessArea);
 
                 screen.Find<CheckBox>("_chkIsProcessing").Checked = false;
