@@ -127,10 +127,16 @@ namespace Recar2.Algorithms.Tests
                 var image = screen.Field<FrameImage>("_image");
                 Assert.Equal(frames[2].Size, image.Matrix.Size);
 
+                // An empty frame keeps the last size and shows the "no image" picture.
+                camera.Push(new ColorMatrix());
+                SetupScreen.Pump(20);
+                Assert.Equal(frames[2].Size, image.Matrix.Size);
+                Assert.NotEqual(frames[2].Data, ((ColorMatrix)image.Matrix).Data);
+
                 screen.Click("_btnPauseVideo");
                 var track = screen.Find<TrackBar>("_trkVideoBuffer");
                 Assert.True(track.Enabled);
-                Assert.Equal(2, track.Maximum);
+                Assert.Equal(3, track.Maximum);
                 camera.Push(TestFrames.ColourFrame(50, 50));
                 SetupScreen.Pump(20);
                 Assert.Equal(frames[2].Size, image.Matrix.Size);
