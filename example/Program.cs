@@ -43,9 +43,11 @@ namespace Example
                     VideoResolutionInfo = camera,
                 };
 
+                // Run as the program's main window: Mono closes a modal dialog as soon as OK sets
+                // its DialogResult, before OK's own Apply runs.
                 using (var form = new AlgorithmsSetupForm(provider.CreateSetupControl(context)))
                 {
-                    form.ShowDialog();
+                    Application.Run(form);
                 }
             }
 
