@@ -70,6 +70,10 @@ namespace Recar2.Algorithms.Tests
         {
             Form.Close();
             Form.Dispose();
+            // GDI+ objects left to finalizers are released now, while no control is drawing:
+            // libgdiplus under Mono is not safe to use from two threads at once.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
     }
 
