@@ -1,6 +1,6 @@
 // Stand-in for a video capture device, which is not here: on a timer it fills the attached
 // matrices with the same picture plus a frame counter, then raises MatrixUpdated. The timer ticks on
-// the UI thread, because GDI+ text drawing under Mono is not safe beside the UI's own drawing.
+// the UI thread, so its GDI+ drawing never overlaps the UI's own.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
