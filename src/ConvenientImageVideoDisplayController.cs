@@ -147,6 +147,10 @@ namespace Recar2.Algorithms
 				{
 					_image.Paint -= OnImagePaint;
 				}
+
+				_fontPlate.Dispose();
+				_brushPlate.Dispose();
+				_brushEstimate.Dispose();
 			}
 		}
 
@@ -168,7 +172,7 @@ namespace Recar2.Algorithms
 
 			// Plate boxes are stacked down from the top right. At 96 DPI each box is 130x26 with a
 			// 28 step, leaving a 2 pixel gap.
-			var xPos = dpiConverter.RescaleX(Image.Width - 140);
+			var xPos = Image.Width - dpiConverter.RescaleX(140);
 			var width = dpiConverter.RescaleX(130);
 			var height = dpiConverter.RescaleY(26);
 			var yPos = dpiConverter.RescaleY(10);

@@ -30,8 +30,7 @@ namespace Recar2.Algorithms {
         /// </summary>
         /// <param name="plates">A list of plates.</param>
         public ImageProcessingResult(IReadOnlyList<Plate> plates) {
-            // A successful result may still hold an empty list; NoPlates instead holds null plates
-            // with WasCanceled false, so callers must check for null as well.
+            // A successful result may hold an empty list, as NoPlates does.
             Plates = plates;
             WasCanceled = false;
         }
@@ -58,7 +57,7 @@ namespace Recar2.Algorithms {
         /// <summary>
         /// Provides the result of an operation that finished successfully but no plates were found.
         /// </summary>
-        public static ImageProcessingResult NoPlates { get; } = new ImageProcessingResult(null, false);
+        public static ImageProcessingResult NoPlates { get; } = new ImageProcessingResult(new Plate[0], false);
 
     }
 

@@ -140,7 +140,7 @@ namespace Recar2.Algorithms {
                             // buffer snapshot is dropped.
                             ImageMatrix = ImageSourceMatrix;
 
-                            IsCapturingVideo = true;
+                            IsCapturingVideo = IsActive;
                             IsVideo = true;
 
                             _videoBufferSnapshot = null;
@@ -158,8 +158,11 @@ namespace Recar2.Algorithms {
                             _videoBufferSnapshot = _videoBuffer?.ToArray();
                             if (_videoBufferSnapshot != null && _videoBufferSnapshot.Length > 0) {
                                 // Starts on the newest frame; with an empty buffer the position is
-                                // 0 and no frame is shown.
+                                // 0 and no frame is shown. The setter shows a frame only when the
+                                // position changes, so the newest frame is also shown here.
                                 BufferPosition = _videoBufferSnapshot.Length - 1;
+                                if (IsActive)
+                                    ImageMatrix = _videoBufferSnapshot[BufferPosition];
                             } else {
                                 BufferPosition = 0;
                             }

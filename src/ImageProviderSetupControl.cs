@@ -18,7 +18,7 @@ namespace Recar2.Algorithms
     internal partial class ImageProviderSetupControl : CommonSetupControl
     {
         /// <summary>
-        /// Used only to record failed frame saves, which are logged rather than shown to the user.
+        /// Used only to record failed frame saves, which are also shown to the user.
         /// </summary>
         private static readonly ILog Log = LogManager.GetLog(typeof(ImageProviderSetupControl));
 
@@ -195,6 +195,9 @@ namespace Recar2.Algorithms
                         when (!exception.IsCritical())
                     {
                         Log.Error("Save file error.", exception);
+                        MessageBox.Show(this, Locale.Current.GetString(LocalizationScope + "SaveError", null) + Environment.NewLine + exception.Message,
+                            Locale.Current.GetString("Application", null),
+                            MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
             }

@@ -135,7 +135,7 @@ namespace Recar2.Algorithms
                 path.AddArc(new RectangleF(bounds.X, bounds.Y, arcSize.Width, arcSize.Height), 180, 90);
                 // Right and bottom edges are offset by 1 so the outline stays inside bounds and is
                 // not clipped.
-                path.AddArc(new RectangleF(bounds.Right - 1 - arcSize.Width, bounds.Y, arcSize.Width, arcSize.Width), -90, 90);
+                path.AddArc(new RectangleF(bounds.Right - 1 - arcSize.Width, bounds.Y, arcSize.Width, arcSize.Height), -90, 90);
                 path.AddArc(new RectangleF(bounds.Right - 1 - arcSize.Width, bounds.Bottom - 1 - arcSize.Height, arcSize.Width, arcSize.Height), 0, 90);
                 path.AddArc(new RectangleF(bounds.X, bounds.Bottom - 1 - arcSize.Height, arcSize.Width, arcSize.Height), 90, 90);
                 path.CloseFigure();

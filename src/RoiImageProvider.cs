@@ -69,6 +69,10 @@ namespace Recar2.Algorithms
         {
             _provider.MatrixUpdated -= ProviderOnMatrixUpdated;
             _provider.PreferredMatrixTypeChanged -= ProviderOnPreferredMatrixTypeChanged;
+            // The clones belong to this wrapper, so the inner provider stops filling them.
+            foreach (var copy in _matrixes.Values)
+                _provider.DetachMatrix(copy);
+            _matrixes.Clear();
         }
 
         #endregion

@@ -44,9 +44,27 @@ namespace Recar2.Algorithms
             using (CancellationTokenSource cancellation = new CancellationTokenSource())
             {
                 // Publish this run as current and cancel the one it replaces in a single atomic
-                // step.
-                Interlocked.Exchange(ref _cancellation, cancellation)?.Cancel();
-                var result = await ProcessImageAsyncCore(imageMatrix, configuration, cancellation.Token).ConfigureAwait(false);
+                // step. The replaced run may be disposing its source at the same moment, which is
+                // why that exception is ignored.
+                try
+                {
+                    Interlocked.Exchange(ref _cancellation, cancellation)?.Cancel();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Do nothing.
+                }
+                Plate[] result;
+                try
+                {
+                    result = await ProcessImageAsyncCore(imageMatrix, configuration, cancellation.Token).ConfigureAwait(false);
+                }
+                catch
+                {
+                    // A failed run is no longer current, so no disposed source is left behind.
+                    Interlocked.CompareExchange(ref _cancellation, null, cancellation);
+                    throw;
+                }
                 // Report Canceled if a newer run has replaced this one or it was cancelled, even
                 // when plates were found.
                 if (Interlocked.CompareExchange(ref _cancellation, null, cancellation) != cancellation || cancellation.IsCancellationRequested)

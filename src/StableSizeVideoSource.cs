@@ -131,11 +131,20 @@ namespace Recar2.Algorithms
         }
 
         /// <see cref="IImageProvider.DetachMatrix"/>
-        public void DetachMatrix(IImageMatrix matrix) =>
+        public void DetachMatrix(IImageMatrix matrix)
+        {
             _source.DetachMatrix(matrix);
+            // A detached matrix is no longer refilled.
+            if (ReferenceEquals(_matrix, matrix))
+                _matrix = null;
+        }
 
         /// <see cref="IImageProvider.DetachAllMatrices"/>
-        public void DetachAllMatrices() => _source.DetachAllMatrices();
+        public void DetachAllMatrices()
+        {
+            _source.DetachAllMatrices();
+            _matrix = null;
+        }
 
         #endregion
     }

@@ -31,6 +31,23 @@ namespace Recar2.Algorithms.Tests
         }
 
         [Fact]
+        public void PausedVideoShowsTheNewestBufferedFrameAlsoAtTheStoredPosition()
+        {
+            var provider = new ConvenientMatrixPreparationProvider();
+            provider.Configuration.BufferFrameDutyRatio = 2;
+            var camera = new TestProvider();
+            var source = new ImageProviderAsImageSource(camera, new ConvenientMatrixPreparationSetupContext { Provider = provider }) { IsActive = true };
+            var frames = new[] { TestFrames.ColourFrame(30, 20), TestFrames.ColourFrame(40, 20), TestFrames.ColourFrame(50, 20) };
+            foreach (var frame in frames)
+                camera.Push(frame);
+
+            // Every second frame is kept: one buffered frame, and the position is already 0.
+            source.Mode = ImageProviderMode.Buffer;
+            Assert.Equal((1, 0), (source.BufferedFramesCount, source.BufferPosition));
+            Assert.Equal(frames[1].Size, source.ImageMatrix.Size);
+        }
+
+        [Fact]
         public void DefaultSerializerSavesAndLoadsBmpAndPng()
         {
             var serializer = new GdiPlusImageMatrixSerializer();

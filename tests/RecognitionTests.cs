@@ -1,5 +1,8 @@
 using System;
 using System.Drawing;
+using System.Threading;
+using System.Threading.Tasks;
+using Dalledor.Imaging;
 using Recar2.RecognitionAPI;
 using Xunit;
 
@@ -45,6 +48,31 @@ namespace Recar2.Algorithms.Tests
             Assert.Equal(2, threeRead.Symbols.RecognizedSymbolCount());
             Assert.Equal(1, "A#C".UnrecognizedSymbolCount());
             Assert.Equal(2, "A#C".RecognizedSymbolCount());
+        }
+
+        [Fact]
+        public async Task ProcessorReportsNoPlatesAsEmptyAndRecoversAfterAFailedRun()
+        {
+            var recognizer = new FailingRecognizer { Fails = true };
+            var processor = new SingleConcurrencyImageProcessor(recognizer);
+            var configuration = new ConvenientMatrixPreparationConfiguration();
+
+            var none = await processor.ProcessImageAsync(new Matrix(), configuration);
+            Assert.False(none.WasCanceled);
+            Assert.Empty(none.Plates);
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => processor.ProcessImageAsync(TestFrames.GreyFrame(64, 48), configuration));
+            recognizer.Fails = false;
+            var found = await processor.ProcessImageAsync(TestFrames.GreyFrame(64, 48), configuration);
+            Assert.Equal("A123BC", Assert.Single(found.Plates).Number);
+        }
+
+        private sealed class FailingRecognizer : IImageProcessed
+        {
+            public bool Fails { get; set; }
+
+            public Plate[] Process(IImageMatrix matrix, ConvenientMatrixPreparationConfiguration configuration, CancellationToken cancellationToken) =>
+                Fails ? throw new InvalidOperationException("The engine failed.") : new[] { new Plate("A123BC", PlateStencil.Undefined, 0.5) };
         }
 
         private static Symbol[] Symbols(string text, params bool[] recognized)

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -164,6 +166,64 @@ namespace Recar2.Algorithms.Tests
 
                 Assert.Equal((30, 2), (screen.Provider.Configuration.BufferFrameCount, screen.Provider.Configuration.BufferFrameDutyRatio));
             }
+        }
+
+        [Fact]
+        public void SavingTheShownFrameWritesItOrTellsWhyItFailed()
+        {
+            var camera = new TestProvider();
+            var context = new ConvenientMatrixPreparationSetupContext
+            {
+                ImageSourceFactories = new IImageSourceFactory[] { new ImageProviderAsImageSourceFactory(camera) },
+            };
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            using (var screen = new SetupScreen(context))
+            {
+                var frame = TestFrames.ColourFrame(60, 40);
+                camera.Push(frame);
+                SetupScreen.Pump(20);
+                screen.Click("_btnPauseVideo");
+
+                Assert.Empty(SaveAs(screen, Path.Combine(folder, "frame.bmp")));
+                var saved = (ColorMatrix)new GdiPlusImageMatrixSerializer().LoadFromFile(Path.Combine(folder, "frame.bmp"));
+                Assert.Equal(frame.Data, saved.Data);
+
+                // No one may write into /proc, not even root.
+                Assert.Single(SaveAs(screen, "/proc/frame.bmp"));
+            }
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Clicks Save and answers the modal dialogs the way a user would: types the file name into
+        /// the file dialog and closes any message box. Returns the message boxes' captions.
+        /// </summary>
+        private static List<string> SaveAs(SetupScreen screen, string fileName)
+        {
+            var notices = new List<string>();
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.OfType<Form>().Where(f => f != screen.Form && f.Visible).ToArray())
+                {
+                    var name = dialog.Controls.OfType<ComboBox>().FirstOrDefault(c => c.Parent == dialog && c.DropDownStyle == ComboBoxStyle.DropDown);
+                    if (name != null)
+                    {
+                        name.Text = fileName;
+                        dialog.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                    }
+                    else
+                    {
+                        notices.Add(dialog.Text);
+                        dialog.Close();
+                    }
+                }
+            };
+            timer.Start();
+            screen.Click("_btnSave");
+            timer.Dispose();
+            return notices;
         }
 
         [Fact]
