@@ -20,7 +20,7 @@ namespace Recar2.Algorithms {
         private IReadOnlyList<IImageSourceFactory>? _imageSourceFactories;
         private IImageProcessed? _imageProcessed;
         private IExternalProcessing? _externalProcessing;
-        private IImageMatrixSerializer? _imageMatrixLoader;
+        private IImageMatrixSerializer? _imageMatrixSerializer;
         private IVideoResolutionInfo? _videoResolutionInfo;
         private bool _isAdvanced;
 
@@ -105,10 +105,10 @@ namespace Recar2.Algorithms {
         /// </summary>
         /// <value>An instance of <see cref="IImageMatrixSerializer" />.</value>
         public IImageMatrixSerializer? ImageMatrixSerializer {
-            get => _imageMatrixLoader;
+            get => _imageMatrixSerializer;
             set {
                 State.IsFalse(IsFrozen, "Context is frozen, cannot modify.");
-                _imageMatrixLoader = value;
+                _imageMatrixSerializer = value;
             }
         }
 
