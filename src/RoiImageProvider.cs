@@ -93,15 +93,14 @@ namespace Recar2.Algorithms
 
         void ClipMatrix(IImageMatrix source, IImageMatrix dest)
         {
-            // Note that width and height here hold the right and bottom margins in pixels. On a
-            // 1000-pixel-wide frame with Left 0.1 and Right 0.2, x = 100, width = 200, and the
-            // area width is 1000 - 300 = 700.
+            // The four margins in pixels. On a 1000-pixel-wide frame with Left 0.1 and Right 0.2,
+            // x = 100, right = 200, and the area width is 1000 - 300 = 700.
             var x = (int)(ClipArea.Left * source.Width);
             var y = (int)(ClipArea.Top * source.Height);
-            var width = (int)(ClipArea.Right * source.Width);
-            var height = (int)(ClipArea.Bottom * source.Height);
+            var right = (int)(ClipArea.Right * source.Width);
+            var bottom = (int)(ClipArea.Bottom * source.Height);
 
-            var area = new Rectangle(x, y, source.Width - (x + width), source.Height - (y + height));
+            var area = new Rectangle(x, y, source.Width - (x + right), source.Height - (y + bottom));
             // If the margins add up to more than the frame, the area becomes empty instead of
             // having a negative size.
             if (area.Width < 0 || area.Height < 0) area = Rectangle.Empty;
