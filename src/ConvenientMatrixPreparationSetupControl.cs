@@ -896,8 +896,8 @@ namespace Recar2.Algorithms
                 // Т.к. может не совпадать алгоритм округления с тем, что положено при передаче в
                 // виджет (т.е. в значениях есть рассогласование), то рассматриваем положение, полученное
                 // виджетом после передачи наших требований к размеру и размеру его холста
-                proposedRealZone1 = new RectangleF(ConvertToProcent(matrix, _frameRealZone1.Rect.Location), realZoneLogical1);
-                proposedRealZone2 = new RectangleF(ConvertToProcent(matrix, _frameRealZone2.Rect.Location), realZoneLogical2);
+                proposedRealZone1 = new RectangleF(ConvertToFraction(matrix, _frameRealZone1.Rect.Location), realZoneLogical1);
+                proposedRealZone2 = new RectangleF(ConvertToFraction(matrix, _frameRealZone2.Rect.Location), realZoneLogical2);
             }
 
             // В итоге совершенно просто: берем то, что насчитали в UpdateControl (+ то, что далее прошло через Frame)
@@ -919,15 +919,15 @@ namespace Recar2.Algorithms
         /// <summary>
         /// Преобразует координаты области в относительные (т.е. долевые) размеры
         /// </summary>
-        private static PointF ConvertToProcent(IImageMatrix matrix, Point location)
+        private static PointF ConvertToFraction(IImageMatrix matrix, Point location)
         {
             // Example: a point at (480, 270) on a 1920×1080 image gives (0.25, 0.25).
             Verify.Argument.IsFalse(MatrixIsConsideredEmpty(matrix), nameof(matrix), "Non-empty matrix is required.");
 
-            float width = (float)location.X / matrix.Width;
-            float height = (float)location.Y / matrix.Height;
+            float x = (float)location.X / matrix.Width;
+            float y = (float)location.Y / matrix.Height;
 
-            return new PointF(width, height);
+            return new PointF(x, y);
         }
 
         /// <summary>
@@ -1073,13 +1073,13 @@ namespace Recar2.Algorithms
             Rectangle boundsRect = new Rectangle(0, 0, matrix.Width, matrix.Height);
 
             // Фрейм convenientRect    
-            Size convenientShabSize = Configuration.ConvenientZone;
+            Size convenientZoneSize = Configuration.ConvenientZone;
             // Centers the convenient zone. For example, a 400-wide zone on a 1920-wide image
             // starts at x 760.
             _frameConvenient.SetBounds(
-                boundsRect.Width / 2 - convenientShabSize.Width / 2,
-                boundsRect.Height / 2 - convenientShabSize.Height / 2,
-                convenientShabSize.Width, convenientShabSize.Height,
+                boundsRect.Width / 2 - convenientZoneSize.Width / 2,
+                boundsRect.Height / 2 - convenientZoneSize.Height / 2,
+                convenientZoneSize.Width, convenientZoneSize.Height,
                 BoundsSpecified.All);
 
             // Фрейм  _frameRealZone1
