@@ -789,25 +789,22 @@ namespace Recar2.Algorithms
             Text = "%ConvenientMatrixPreparationSetup%";
             this.Localize(LocalizationScope);
 
-            ToolTip toTip = _toolTip;
+            _toolTip.SetLocalizedToolTip(_chkIsProcessAllMatrixes, LocalizationScope + "ProcessAllMatrixesTip");
+            _toolTip.SetLocalizedToolTip(_txtMatrixesCount, LocalizationScope + "MatrixesCountTip");
 
-            toTip.SetLocalizedToolTip(_chkIsProcessAllMatrixes, LocalizationScope + "ProcessAllMatrixesTip");
-            toTip.SetLocalizedToolTip(_txtMatrixesCount, LocalizationScope + "MatrixesCountTip");
+            _toolTip.SetLocalizedToolTip(_txtRealZone2Width, LocalizationScope + "RealZone2WidthTip");
+            _toolTip.SetLocalizedToolTip(_txtRealZone2Height, LocalizationScope + "RealZone2HeightTip");
+            _toolTip.SetLocalizedToolTip(_txtRealZone1Height, LocalizationScope + "RealZone1HeightTip");
+            _toolTip.SetLocalizedToolTip(_txtRealZone1Width, LocalizationScope + "RealZone1WidthTip");
+            _toolTip.SetLocalizedToolTip(_chkKeepAspectRatio, LocalizationScope + "AspectRatioTip");
 
-            toTip.SetLocalizedToolTip(_txtRealZone2Width, LocalizationScope + "RealZone2WidthTip");
-            toTip.SetLocalizedToolTip(_txtRealZone2Height, LocalizationScope + "RealZone2HeightTip");
-            toTip.SetLocalizedToolTip(_txtRealZone1Height, LocalizationScope + "RealZone1HeightTip");
-            toTip.SetLocalizedToolTip(_txtRealZone1Width, LocalizationScope + "RealZone1WidthTip");
-            toTip.SetLocalizedToolTip(_chkKeepAspectRatio, LocalizationScope + "AspectRatioTip");
+            _toolTip.SetLocalizedToolTip(_txtRoiCutRight, LocalizationScope + "ProcessAreaCutRightTip");
+            _toolTip.SetLocalizedToolTip(_txtRoiCutLeft, LocalizationScope + "ProcessAreaCutLeftTip");
+            _toolTip.SetLocalizedToolTip(_txtRoiCutTop, LocalizationScope + "ProcessAreaCutTopTip");
+            _toolTip.SetLocalizedToolTip(_txtRoiCutBottom, LocalizationScope + "ProcessAreaCutBottomTip");
 
-            toTip.SetLocalizedToolTip(_txtRoiCutRight, LocalizationScope + "ProcessAreaCutRightTip");
-            toTip.SetLocalizedToolTip(_txtRoiCutLeft, LocalizationScope + "ProcessAreaCutLeftTip");
-            toTip.SetLocalizedToolTip(_txtRoiCutTop, LocalizationScope + "ProcessAreaCutTopTip");
-            toTip.SetLocalizedToolTip(_txtRoiCutBottom, LocalizationScope + "ProcessAreaCutBottomTip");
-
-            toTip.SetLocalizedToolTip(_chkIsSuspendMainProcessing, LocalizationScope + "IsSuspendMainProcessingTip");
-            toTip.SetLocalizedToolTip(_chkIsProcessing, LocalizationScope + "IsProcessingTip");
-            toTip.SetLocalizedToolTip(_chkIsSuspendMainProcessing, LocalizationScope + "IsSuspendMainProcessingTip");
+            _toolTip.SetLocalizedToolTip(_chkIsSuspendMainProcessing, LocalizationScope + "IsSuspendMainProcessingTip");
+            _toolTip.SetLocalizedToolTip(_chkIsProcessing, LocalizationScope + "IsProcessingTip");
         }
 
         /// <summary>
@@ -940,7 +937,7 @@ namespace Recar2.Algorithms
             // Values above 1 are already pixels and are only truncated. Values up to 1, including
             // exactly 1, are fractions. For example, 0.1 on 1920 gives 192.
             int width = size.Width > 1 ? (int)size.Width : (int)(size.Width * matrix.Width);
-            int height = size.Height > 1 ? (int)size.Height : (int)(size.Height * matrix.Height); ;
+            int height = size.Height > 1 ? (int)size.Height : (int)(size.Height * matrix.Height);
 
             return new Size(width, height);
         }

@@ -14,7 +14,7 @@ namespace Recar2.Algorithms
 
         public static decimal ToPercent(this float value)
         {
-           Argument.IsInRange(0d, (double)value, 1d, "value");
+           Argument.IsInRange(0d, value, 1d, "value");
 
            return (decimal)(100d * value);
         }

@@ -22,14 +22,14 @@ namespace Recar2.Algorithms {
         /// Gets the localized display name.
         /// </summary>
         /// <value>An instance of <see cref="IStringSource" />.</value>
-        private static IStringSource _displayNameSource { get; } =
+        private static readonly IStringSource _displayNameSource =
             new LocalizedString(LocalizationScope + "DisplayName", "Image");
 
         /// <summary>
         /// Gets the icon.
         /// </summary>
         /// <value>An instance of <see cref="Image" />.</value>
-        private static Image? _icon { get; } = Resources.ImgImageMatrixImageSource;
+        private static readonly Image? _icon = Resources.ImgImageMatrixImageSource;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ImageMatrixAsImageSourceFactory" />

@@ -69,9 +69,7 @@ namespace Recar2.Algorithms
         /// </summary>
         private void OnImageSourceModeChanged(object sender, EventArgs e)
         {
-            var mode = ImageSource.Mode;
-
-            switch (mode)
+            switch (ImageSource.Mode)
             {
                 case ImageProviderMode.Live:
                 {
@@ -186,10 +184,9 @@ namespace Recar2.Algorithms
             {
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    string fileName = saveFileDialog.FileName;
                     try
                     {
-                        Context.ImageMatrixSerializer.SaveToFile(imageMatrix, fileName);
+                        Context.ImageMatrixSerializer.SaveToFile(imageMatrix, saveFileDialog.FileName);
                     }
                     catch (Exception exception)
                         when (!exception.IsCritical())

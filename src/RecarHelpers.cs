@@ -130,8 +130,8 @@ namespace Recar2.Algorithms
                 // unchanged.
                 if (_width != width || _height != height || _userSize != _prevUserSize)
                 {
-                    _scaleX = (double)_userSize.Width / (double)(BestPlateSize.Width);
-                    _scaleY = (double)_userSize.Height / (double)(BestPlateSize.Height);
+                    _scaleX = (double)_userSize.Width / BestPlateSize.Width;
+                    _scaleY = (double)_userSize.Height / BestPlateSize.Height;
 
                     _width = width;
                     _height = height;

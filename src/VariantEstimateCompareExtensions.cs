@@ -18,8 +18,7 @@ namespace Recar2.Algorithms
 
             // Score is probability times stencil weight, compared strictly, so a tie returns
             // false. For example, 0.9 × 0.5 = 0.45 loses to 0.6 × 1 = 0.6.
-            var result = estimate.Probability * estimate.StencilWeight > anotherEstimate.Probability * anotherEstimate.StencilWeight;
-            return result;
+            return estimate.Probability * estimate.StencilWeight > anotherEstimate.Probability * anotherEstimate.StencilWeight;
         }
 
         public static bool IsBetterThan(this SRVariant variant, SRVariant anotherVariant)
@@ -29,9 +28,8 @@ namespace Recar2.Algorithms
 
             // True when this variant has more recognized symbols or a higher estimate score;
             // either one alone is enough.
-            var result = variant.Symbols.Count(s => s.IsRecognized) > anotherVariant.Symbols.Count(s => s.IsRecognized) ||
+            return variant.Symbols.Count(s => s.IsRecognized) > anotherVariant.Symbols.Count(s => s.IsRecognized) ||
                 IsBetterThan(variant.Estimate, anotherVariant.Estimate);
-            return result;
         }
 
         public static bool IsNearThan(this SRVariant variant, SRVariant anotherVariant)
@@ -41,8 +39,7 @@ namespace Recar2.Algorithms
 
             // True when this variant's symbol rectangle has the larger Top. An equal Top returns
             // false.
-            var result = variant.SymbolsRect.Top > anotherVariant.SymbolsRect.Top;
-            return result;
+            return variant.SymbolsRect.Top > anotherVariant.SymbolsRect.Top;
         }
     }
 }
