@@ -76,7 +76,7 @@ namespace Recar2.Algorithms
                 if (_matrix.IsEmpty && _prevWidth != 0 && _prevHeight != 0)
                 {
                     _matrix.Resize(_prevWidth, _prevHeight);
-                    CopyNoCarImage(_matrix);
+                    CopyNoImage(_matrix);
                 }
                 // The size is recorded after a possible refill, so a run of empty frames keeps the
                 // same size.
@@ -89,7 +89,7 @@ namespace Recar2.Algorithms
             MatrixUpdated?.Invoke(this, args);
         }
 
-        void CopyNoCarImage(IImageMatrix matrix)
+        void CopyNoImage(IImageMatrix matrix)
         {
             // The picture is rendered only when the size changes. Frames of the same size reuse
             // it.
